@@ -65,6 +65,8 @@ public class GameplayScene : BoardScene
 		base.SetupLevel ();
 		levelText.text = "" + (LevelManager.instance.selectedLevel + 1);
 		packText.text = LevelManager.instance.selectedPackName;
+		prevButton.SetActive (LevelManager.instance.selectedLevel > 0);
+		nextButton.SetActive (LevelManager.instance.selectedLevel < LevelManager.instance.selectedPack.Length - 1);
 		if(packText.text == "beginner")
         {
 			packNameImg.GetComponent<Image>().sprite = packNameSpr[0];
