@@ -45,8 +45,8 @@ public static class Scenes
 	public static bool Command (string line)
 	{
 		string[] words = line.Trim ().Split (' ');
-		string rest = string.Join (" ", words.Skip (1));
-		GameObject target = GameObject.Find (rest);
+		string name = words [0] == "drag" ? words [1] : string.Join (" ", words.Skip (1));
+		GameObject target = GameObject.Find (name);
 		switch (words [0]) {
 		case "press":
 			if (target) {
@@ -61,7 +61,6 @@ public static class Scenes
 			}
 			break;
 		case "drag":
-			target = GameObject.Find (words [1]);
 			if (target) {
 				Input.mousePosition = target.transform.position;
 				target.SendMessage ("OnMouseDown");
@@ -83,7 +82,7 @@ public static class Scenes
 			return true;
 		}
 		if (!target) {
-			Console.WriteLine ("no active object or button named '" + rest + "'");
+			Console.WriteLine ("no active object or button named '" + name + "'");
 		}
 		Host.Run (1f);
 		return true;
@@ -152,6 +151,10 @@ public static class Scenes
 			Click ("Hints125Button", store.transform, () => Purchaser.instance.Buy120Hints ());
 			Click ("Hints60Button", store.transform, () => Purchaser.instance.Buy60Hints ());
 			Click ("RestoreButton", store.transform, () => Purchaser.instance.RestorePurchases ());
+			Click ("ScreenshotButton", null, BaseService.TakeScreenShot);
+			Click ("RateButton", null, BaseService.RateMe);
+			Click ("AdvizonOnButton", null, AdvizonSDKScript.TurnOnDG);
+			Click ("AdvizonOffButton", null, AdvizonSDKScript.TurnOffDG);
 			Make ("Relax Mode Button", null, "Relax Mode Button").AddComponent<CustomizedButton> ();
 			Make ("Challenge Mode Button", null, "Challenge Mode Button").AddComponent<CustomizedButton> ();
 			break;

@@ -106,8 +106,20 @@ public static class Play
 			listener.Stop ();
 			Thread server = new Thread (() => Assembly.Load ("Server").EntryPoint.Invoke (null, new object[] { new[] { "--urls", serverUrl } })) { IsBackground = true };
 			server.Start ();
-			Thread.Sleep (3000);
+			for (int tries = 0; tries < 100 && !Listening (); tries++) {
+				Thread.Sleep (100);
+			}
 		}
 		HttpClient.DefaultProxy = new WebProxy (serverUrl);
+	}
+
+	static bool Listening ()
+	{
+		try {
+			new TcpClient ("127.0.0.1", new Uri (serverUrl).Port).Dispose ();
+			return true;
+		} catch (SocketException) {
+			return false;
+		}
 	}
 }

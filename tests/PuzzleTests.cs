@@ -84,9 +84,133 @@ public class PuzzleTests
 		Do ("wait 3");
 		Assert.False (IsOpen ("CongratsPopup"));
 		Assert.Equal (7, LevelManager.instance.selectedLevel);
+		Assert.False (IsOpen ("Next Button"));
 		Solve ();
 		Do ("wait 3");
 		Assert.Equal ("intermediate", LevelManager.instance.selectedPackName);
 		Assert.Equal (0, LevelManager.instance.selectedLevel);
+	}
+
+	[Fact]
+	public void NextAndPreviousConfirmWhenMovesWereMadeAndHideAtThePacksEnds ()
+	{
+		Launch ();
+		Open ("Relax", "Beginner", 0);
+		Assert.False (IsOpen ("Previous Button"));
+		Do ("press Next Button");
+		Assert.Equal (1, LevelManager.instance.selectedLevel);
+		Do ("drag 2021 -1 0", "press Previous Button");
+		Assert.True (IsOpen ("GeneralPopup"));
+		Do ("click NoButton");
+		Assert.False (IsOpen ("GeneralPopup"));
+		Assert.Equal (1, LevelManager.instance.selectedLevel);
+		Do ("press Previous Button", "click YesButton");
+		Assert.Equal (0, LevelManager.instance.selectedLevel);
+		Assert.Equal (0, HistoryManager.instance.CountSteps ());
+	}
+
+	[Fact]
+	public void UndoTakesBackTheLastMove ()
+	{
+		Launch ();
+		Open ("Challenge", "Beginner", 2);
+		Assert.False (GameObject.Find ("UndoButton").GetComponent<Button> ().interactable);
+		Do ("drag 221 5 0", "click UndoButton");
+		Assert.Equal (0, Block (221).x);
+		Assert.Equal (-2f, GameObject.Find ("221").transform.position.x, 3);
+		Assert.Equal (0, HistoryManager.instance.CountSteps ());
+		Assert.Equal ("0", Text ("Moves"));
+		Assert.False (GameObject.Find ("UndoButton").GetComponent<Button> ().interactable);
+	}
+
+	[Fact]
+	public void RestartAndResetPutTheBoardBackOnlyAfterConfirming ()
+	{
+		Launch ();
+		Open ("Challenge", "Beginner", 2);
+		Do ("drag 221 5 0", "drag 4212 0 -5", "click ResetButton");
+		Assert.Equal ("Confirm", Text ("PopupTitle"));
+		Do ("click NoButton");
+		Assert.Equal (2, Block (221).x);
+		Do ("click RestartButton", "click YesButton");
+		Assert.Equal (0, Block (221).x);
+		Assert.Equal (2, Block (4212).y);
+		Assert.Equal (-0.62f, GameObject.Find ("4212").transform.position.y, 3);
+		Assert.Equal (0, HistoryManager.instance.CountSteps ());
+		Assert.False (GameObject.Find ("ResetButton").GetComponent<Button> ().interactable);
+	}
+
+	static GameObject HintedBlock ()
+	{
+		GameObject[] unlocked = Board.blocks.Select (b => GameObject.Find ("" + b.id)).Where (o => !o.GetComponent<global::Block> ().locked).ToArray ();
+		Assert.Single (unlocked);
+		return unlocked [0];
+	}
+
+	[Fact]
+	public void HintIsSpentShownFollowedAndTurnedOff ()
+	{
+		Launch ();
+		Open ("Challenge", "Beginner", 4);
+		Do ("click HintButton");
+		Assert.Equal ("Hint in Progress", Text ("PopupTitle"));
+		Do ("click YesButton");
+		Assert.Equal (2, PlayerPrefs.GetInt ("hints", 0));
+		for (int move = 0; move < 3; move++) {
+			Assert.True (IsOpen ("Hint"));
+			Assert.False (GameObject.Find ("UndoButton").GetComponent<Button> ().interactable);
+			GameObject block = HintedBlock ();
+			Vector3 d = GameObject.Find ("Hint").transform.position - block.transform.position;
+			Do ("drag " + block.name + " " + d.x + " " + d.y);
+		}
+		Assert.True (IsOpen ("CongratsPopup"));
+		Assert.False (IsOpen ("Hint"));
+		Do ("click RetryButton", "click HintButton", "click YesButton", "click HintButton");
+		Assert.Equal ("Confirm", Text ("PopupTitle"));
+		Do ("click YesButton");
+		Assert.False (IsOpen ("Hint"));
+		Assert.DoesNotContain (Board.blocks, b => GameObject.Find ("" + b.id).GetComponent<global::Block> ().locked);
+	}
+
+	[Fact]
+	public void WithNoHintsLeftTheStoreOffersASaleThatStaysUnpaid ()
+	{
+		Launch ();
+		Open ("Challenge", "Beginner", 4);
+		PlayerPrefs.SetInt ("hints", 0);
+		Do ("click HintButton", "click YesButton");
+		Assert.Equal ("Go to Store", Text ("PopupTitle"));
+		Do ("click YesButton");
+		Assert.True (IsOpen ("SalePanel"));
+		string sale = new[] { "30", "72", "156" }.Single (hints => IsOpen ("Sale" + hints));
+		Do ("click BuySale" + sale + "Button");
+		Assert.False (IsOpen ("SalePanel"));
+		Assert.False (IsOpen ("HUD"));
+		Assert.Contains ("OnPurchaseFailed", Output.ToString ());
+		Assert.Equal (0, PlayerPrefs.GetInt ("hints", 0));
+		Assert.False (IsOpen ("Hint"));
+	}
+
+	[Fact]
+	public void SolverFindsNoAnswerOnABlockedBoard ()
+	{
+		int[] cells = new int[36];
+		cells [12] = cells [13] = 221;
+		cells [5] = cells [11] = cells [17] = 5013;
+		cells [23] = cells [29] = cells [35] = 5313;
+		Assert.Null (Answer (new GameState (cells, 221, 5, 2, 0, 0, 0)));
+	}
+
+	[Fact]
+	public void AnalyticsReportStartUndoRestartHintCompleteAndEnd ()
+	{
+		Launch ();
+		Open ("Relax", "Beginner", 2);
+		Do ("drag 221 1 0", "click UndoButton", "click RestartButton", "click YesButton", "click HintButton", "click YesButton");
+		Solve ();
+		Do ("click PuzzlesButton");
+		foreach (string name in new[] { "Puzzle Start", "Using Undo", "Restart", "Using Hint", "Puzzle Complete", "Puzzle End" }) {
+			Assert.Contains ("Analytics " + name + " {mode: Relax Mode, pack name: beginner, level: Relax Mode_beginner_2", Output.ToString ());
+		}
 	}
 }

@@ -449,7 +449,9 @@ namespace UnityEngine
 			try {
 				if (coroutine.owner && coroutine.routine.MoveNext ()) {
 					coroutine.current = coroutine.routine.Current;
-					if (coroutine.current is WaitForSeconds wait) {
+					if (coroutine.current is IEnumerator nested) {
+						coroutine.current = coroutine.owner.StartCoroutine (nested);
+					} else if (coroutine.current is WaitForSeconds wait) {
 						coroutine.resumeAt = Time.time + wait.seconds;
 					}
 					return;
