@@ -4,7 +4,8 @@
 //   click NAME       a UI button: its handler on its object
 //   drag NAME DX DY  drag a block by DX, DY board units
 //   wait SECONDS     let game time pass
-//   show             the active scene, the board, every visible text, the open popups and panels
+//   show             the active scene, the board, every visible text and image, the open popups
+//                    and panels
 //   quit
 // Each action is followed by one second of game time, for animations and scene loads.
 using System;
@@ -103,6 +104,10 @@ public static class Scenes
 			Text text = go.GetComponent<Text> ();
 			if (text) {
 				Console.WriteLine ("text " + go.name + ": " + text.text.Replace ("\n", " | "));
+			}
+			Image image = go.GetComponent<Image> ();
+			if (image && image.sprite) {
+				Console.WriteLine ("image " + go.name + ": " + image.sprite.name);
 			}
 		}
 		Console.WriteLine ("open: " + string.Join (", ", panels.Where (p => p && p.activeInHierarchy).Select (p => p.name)));

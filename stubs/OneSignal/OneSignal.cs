@@ -1,7 +1,6 @@
-// Stand-in for the OneSignal push plug-in: after EndInit it reports, at the next frame, a player id
-// (a new Guid, kept for the run) and a random hex push token. No notification ever arrives.
+// Stand-in for the OneSignal push plug-in: it reports, at the next frame, a player id (a new Guid,
+// kept for the run) and a random hex push token. No notification ever arrives.
 using System;
-using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
 
@@ -16,27 +15,15 @@ public class OneSignal
 
 	public delegate void IdsAvailableCallback (string playerID, string pushToken);
 
-	static bool initialized;
 	static string playerId;
 	static string pushToken;
-	static readonly List<IdsAvailableCallback> waiting = new List<IdsAvailableCallback> ();
 
 	public static Builder StartInit (string appId)
 	{
 		return new Builder ();
 	}
 
-	/// <summary>Reports the ids at the next frame, or at the frame after EndInit if that has not run yet.</summary>
 	public static void IdsAvailable (IdsAvailableCallback callback)
-	{
-		if (initialized) {
-			Report (callback);
-		} else {
-			waiting.Add (callback);
-		}
-	}
-
-	static void Report (IdsAvailableCallback callback)
 	{
 		if (playerId == null) {
 			playerId = Guid.NewGuid ().ToString ();
@@ -64,11 +51,6 @@ public class OneSignal
 
 		public void EndInit ()
 		{
-			initialized = true;
-			foreach (IdsAvailableCallback callback in waiting) {
-				Report (callback);
-			}
-			waiting.Clear ();
 		}
 	}
 }

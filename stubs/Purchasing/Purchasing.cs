@@ -148,10 +148,8 @@ namespace UnityEngine.Purchasing
 			return new ConfigurationBuilder ();
 		}
 
-		/// <summary>Adding an id again replaces its earlier type.</summary>
 		public ConfigurationBuilder AddProduct (string id, ProductType type)
 		{
-			definitions.RemoveAll (d => d.id == id);
 			definitions.Add (new ProductDefinition (id, type));
 			return this;
 		}
@@ -159,17 +157,11 @@ namespace UnityEngine.Purchasing
 
 	public static class UnityPurchasing
 	{
-		/// <summary>Answers at the next frame: initialized with every added product on sale, or failed if none was added.</summary>
+		/// <summary>Answers at the next frame: initialized with every added product on sale.</summary>
 		public static void Initialize (IStoreListener listener, ConfigurationBuilder builder)
 		{
 			List<Product> products = builder.definitions.Select (d => new Product (d, true)).ToList ();
-			Host.Later (() => {
-				if (products.Count == 0) {
-					listener.OnInitializeFailed (InitializationFailureReason.NoProductsAvailable);
-				} else {
-					listener.OnInitialized (new Controller (listener, products), new Extensions ());
-				}
-			});
+			Host.Later (() => listener.OnInitialized (new Controller (listener, products), new Extensions ()));
 		}
 
 		/// <summary>Takes no payment: every purchase fails at the next frame as declined.</summary>

@@ -26,7 +26,6 @@ namespace UnityEngine
 		public static Vector2 operator * (Vector2 a, float d) => new Vector2 (a.x * d, a.y * d);
 		public static implicit operator Vector2 (Vector3 v) => new Vector2 (v.x, v.y);
 		public static implicit operator Vector3 (Vector2 v) => new Vector3 (v.x, v.y, 0);
-		public override string ToString () => "(" + x.ToString ("0.00") + ", " + y.ToString ("0.00") + ")";
 	}
 
 	public struct Vector3
@@ -55,8 +54,6 @@ namespace UnityEngine
 			float distance = (float)Math.Sqrt (delta.sqrMagnitude);
 			return distance <= maxDistanceDelta || distance == 0 ? target : current + delta * (maxDistanceDelta / distance);
 		}
-
-		public override string ToString () => "(" + x.ToString ("0.00") + ", " + y.ToString ("0.00") + ", " + z.ToString ("0.00") + ")";
 	}
 
 	public static class Mathf
@@ -124,7 +121,6 @@ namespace UnityEngine
 		public Vector2 point;
 		public float fraction;
 		public Transform transform;
-		public Collider2D collider;
 	}
 
 	public static class Physics2D
@@ -154,7 +150,7 @@ namespace UnityEngine
 						}
 					}
 					if (!missed && enter < best.fraction) {
-						best = new RaycastHit2D { point = start + d * enter, fraction = enter, transform = go.transform, collider = box };
+						best = new RaycastHit2D { point = start + d * enter, fraction = enter, transform = go.transform };
 					}
 				}
 			}
@@ -234,12 +230,12 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>The device's speaker is not here: a played clip is only noted.</summary>
+	/// <summary>The device's speaker is not here: a clip plays silently.</summary>
 	public class AudioSource : Behaviour
 	{
-		public AudioClip lastPlayed;
-
-		public void PlayOneShot (AudioClip clip) => lastPlayed = clip;
+		public void PlayOneShot (AudioClip clip)
+		{
+		}
 	}
 
 	/// <summary>Reads Resources/ beside the game's assembly: .txt as TextAsset, .png as Sprite.</summary>

@@ -174,7 +174,6 @@ namespace UnityEngine
 
 		public string tag {
 			get { return gameObject.tag; }
-			set { gameObject.tag = value; }
 		}
 
 		public T GetComponent<T> ()
