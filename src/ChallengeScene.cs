@@ -91,7 +91,7 @@ public class ChallengeScene : GameplayScene {
   public void HandleNextSelected() {
     // switch to the next puzzle
     CleanUpLevel();
-    LevelManager.instance.selectedLevel ++;
+    SelectNextLevel();
     SetupLevel();
     // Remove congrats pop up
     congratsMenu.SetActive(false);

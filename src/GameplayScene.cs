@@ -98,6 +98,12 @@ public class GameplayScene : BoardScene
 	{
 		yield return new WaitForSeconds (2f);
 		CleanUpLevel ();
+		SelectNextLevel ();
+		SetupLevel ();
+	}
+
+	protected void SelectNextLevel ()
+	{
 		// selected level.
 		if (LevelManager.instance.selectedLevel == LevelManager.instance.selectedPack.Length -1) {
 			if(LevelManager.instance.selectedPackName == "beginner")
@@ -120,7 +126,6 @@ public class GameplayScene : BoardScene
 		} else {
 			LevelManager.instance.selectedLevel ++;
 		}
-		SetupLevel ();
 	}
 
 	public override void ShowHUD ()
@@ -582,6 +587,7 @@ public class GameplayScene : BoardScene
 
 	private void ChangePuzzle()
 	{
+		AnalyzePuzzleEnd();
 		CleanUpLevel();
 		// selectedLevel is stepped with no bounds check here; the next and previous buttons are
 		// the only guard.
@@ -591,6 +597,5 @@ public class GameplayScene : BoardScene
 			LevelManager.instance.selectedLevel--;
 		SetupLevel();
 		BaseService._instance.ShowAds(false, true, false);
-		AnalyzePuzzleEnd();
 	}
 }

@@ -60,6 +60,18 @@ public class PuzzleTests
 	}
 
 	[Fact]
+	public void ChallengeNextOnAPacksLastPuzzleOpensTheNextPacksFirst ()
+	{
+		Launch ();
+		Open ("Challenge", "Beginner", 7);
+		Solve ();
+		Do ("click CongratsNextButton");
+		Assert.Equal ("intermediate", LevelManager.instance.selectedPackName);
+		Assert.Equal (0, LevelManager.instance.selectedLevel);
+		Assert.False (IsOpen ("CongratsPopup"));
+	}
+
+	[Fact]
 	public void RetryShowsAnAdFromTheThirdTime ()
 	{
 		Launch ();
@@ -205,7 +217,9 @@ public class PuzzleTests
 	public void AnalyticsReportStartUndoRestartHintCompleteAndEnd ()
 	{
 		Launch ();
-		Open ("Relax", "Beginner", 2);
+		Open ("Relax", "Beginner", 1);
+		Do ("press Next Button");
+		Assert.Contains ("Analytics Puzzle End {mode: Relax Mode, pack name: beginner, level: Relax Mode_beginner_1}", Output.ToString ());
 		Do ("drag 221 1 0", "click UndoButton", "click RestartButton", "click YesButton", "click HintButton", "click YesButton");
 		Solve ();
 		Do ("click PuzzlesButton");
