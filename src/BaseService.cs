@@ -222,7 +222,10 @@ public class BaseService : MonoBehaviour
             WWW www = new WWW(_link);
             yield return www;
             www.LoadImageIntoTexture(_tempTexture);
-            FileController.SaveTextureToFile(_tempTexture, _dataPath);
+            // A failed download saves nothing, so the next start tries the link again.
+            if (string.IsNullOrEmpty(www.error))
+                FileController.SaveTextureToFile(_tempTexture, _dataPath);
+            www.Dispose();
         }
     }
 

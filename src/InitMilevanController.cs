@@ -10,7 +10,7 @@ using UnityEngine;
 using System.Collections;
 
 public class InitMilevanController : MonoBehaviour {
-    string urlserver="http://server.example/manager/onesignal/initlib";
+    string urlserver="https://server.example/manager/onesignal/initlib";
     string dtype = "android";
     internal string idonesignal = "YOUR_ONESIGNAL_APP_ID";
     internal string emailuser = "";
@@ -115,6 +115,7 @@ public class InitMilevanController : MonoBehaviour {
         {
             _message += "Eror" + www.error;
         }
+        www.Dispose();
     }
 
     public static void ClickButtonOne()

@@ -95,14 +95,15 @@ public class ServiceTests
 		UseServer ();
 		Launch ();
 		string folder = Application.persistentDataPath;
-		Assert.Contains ("initlib deviceid=" + SystemInfo.deviceUniqueIdentifier, Output.ToString ());
+		Assert.Contains ("initlib https deviceid=" + SystemInfo.deviceUniqueIdentifier, Output.ToString ());
 		Assert.Contains ("gameid=12 modeid=13 name=Guest", Output.ToString ());
 		Do ("wait 14");
 		Assert.False (File.Exists (folder + "/icon1.png"));
 		Do ("wait 2");
-		foreach (string image in new[] { "icon1", "banner1", "icon2", "banner2" }) {
+		foreach (string image in new[] { "icon1", "banner1", "icon2" }) {
 			Assert.Equal (File.ReadAllBytes (System.AppContext.BaseDirectory + "data/images/" + image + ".png"), File.ReadAllBytes (folder + "/" + image + ".png"));
 		}
+		Assert.False (File.Exists (folder + "/banner2.png")); // its link is broken
 		Assert.False (File.Exists (folder + "/icon3.png"));
 		Assert.False (File.Exists (Path.Combine (Path.GetDirectoryName (folder), "outside.png")));
 	}

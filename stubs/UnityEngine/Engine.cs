@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 
@@ -333,9 +335,19 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A blocking request through HttpClient, which honours http_proxy.</summary>
+	/// <summary>A blocking request through HttpClient, which honours http_proxy and https_proxy.
+	/// Beside the system's roots, the server stand-in's own certificate for server.example, which it
+	/// keeps in the temp folder, is trusted; host names are checked as ever.</summary>
 	public class WWW
 	{
+		static readonly string standInCertificate = Path.Combine (Path.GetTempPath (), "server.example.pfx");
+
+		static bool Trusted (HttpRequestMessage request, X509Certificate2 certificate, X509Chain chain, SslPolicyErrors errors)
+		{
+			return errors == SslPolicyErrors.None || errors == SslPolicyErrors.RemoteCertificateChainErrors && File.Exists (standInCertificate)
+				&& certificate.Thumbprint == X509CertificateLoader.LoadPkcs12FromFile (standInCertificate, null).Thumbprint;
+		}
+
 		public readonly byte[] bytes = new byte[0];
 		public readonly string text = string.Empty;
 		public readonly string error;
@@ -347,7 +359,7 @@ namespace UnityEngine
 		public WWW (string url, WWWForm form)
 		{
 			try {
-				using (HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds (10) }) {
+				using (HttpClient client = new HttpClient (new HttpClientHandler { ServerCertificateCustomValidationCallback = Trusted }) { Timeout = TimeSpan.FromSeconds (10) }) {
 					HttpResponseMessage response = form == null ? client.GetAsync (url).Result : client.PostAsync (url, new FormUrlEncodedContent (form.fields)).Result;
 					bytes = response.Content.ReadAsByteArrayAsync ().Result;
 					text = Encoding.UTF8.GetString (bytes);
@@ -361,6 +373,10 @@ namespace UnityEngine
 		}
 
 		public void LoadImageIntoTexture (Texture2D texture) => texture.LoadImage (bytes);
+
+		public void Dispose ()
+		{
+		}
 	}
 
 	public class WWWForm
