@@ -42,7 +42,7 @@ public class AdsAdXScript : MonoBehaviour
 
     string idBanner = string.Empty;
     string idInterstitial = string.Empty;
-    string idRewared = string.Empty;
+    string idRewarded = string.Empty;
 
     private void Awake()
     {
@@ -56,7 +56,7 @@ public class AdsAdXScript : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         instance = this;
 
-        idRewared = "/YOUR_NETWORK_CODE/YOUR_ADX_REWARDED_AD_UNIT_ID";
+        idRewarded = "/YOUR_NETWORK_CODE/YOUR_ADX_REWARDED_AD_UNIT_ID";
         LoadRewardedVideo();
         // The ids start empty, so on the first Awake this always assigns the defaults. A later
         // SetId call replaces them.
@@ -124,7 +124,7 @@ public class AdsAdXScript : MonoBehaviour
 
     void interstitial_OnAdOpening(object sender, EventArgs e)
     {
-        AdsController.instance._OnInterstitialOpenning();
+        AdsController.instance._OnInterstitialOpening();
     }
 
     void interstitial_AdClosed(object sender, EventArgs e)
@@ -211,7 +211,7 @@ public class AdsAdXScript : MonoBehaviour
     private void LoadRewardedVideo()
     {
         if (isLog) Debug.Log("Ads AdX load rewarded");
-        Debug.Log(idRewared + " ID rewarded");
+        Debug.Log(idRewarded + " ID rewarded");
         // RewardBasedVideoAd.Instance is shared, so the handlers subscribe only on the first call.
         // Later calls just request another ad.
         if (_rewardedAds == null)
@@ -222,7 +222,7 @@ public class AdsAdXScript : MonoBehaviour
             _rewardedAds.OnAdFailedToLoad += _rewardedAds_OnAdFailedToLoad;
         }
         request = new AdRequest.Builder().Build();
-        _rewardedAds.LoadAd(request, idRewared);
+        _rewardedAds.LoadAd(request, idRewarded);
     }
 
     private void _rewardedAds_OnAdFailedToLoad(object sender, AdFailedToLoadEventArgs e)

@@ -63,7 +63,7 @@ public class AdsController : MonoBehaviour
         }
     }
 
-    public void _OnInterstitialOpenning()
+    public void _OnInterstitialOpening()
     {
         BaseService.isWatchingVideo = true;
         OnInterstitialOpening();

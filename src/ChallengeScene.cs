@@ -1,4 +1,3 @@
-using UnityEngine.SceneManagement; 
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -31,7 +31,7 @@ public class GameplayScene : BoardScene
 
 	public Transform successBuyPanel;
 
-	public static GameplayScene instnace;
+	public static GameplayScene instance;
 
 
 	/// <summary>
@@ -46,7 +46,7 @@ public class GameplayScene : BoardScene
 
 	private void Awake()
     {
-        instnace = this;
+        instance = this;
     }
 
 	protected override void Init ()

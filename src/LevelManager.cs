@@ -121,7 +121,7 @@ public class LevelManager : MonoBehaviour
 		pack = level = minsteps = destX = destY = redBlockId = -1;
 	}
 
-	private bool IsValid (int[] state, int pack, int level, int minsteps, int destX, int destY, int redLockId)
+	private bool IsValid (int[] state, int pack, int level, int minsteps, int destX, int destY, int redBlockId)
 	{
 		// validate blockId and destination.
 		for (int i = 0; i < state.Length; i++) {
@@ -139,7 +139,7 @@ public class LevelManager : MonoBehaviour
 		minsteps >= 0 &&
 		destX >= 0 && destX <= 5 &&
 		destY >= 0 && destY <= 5 &&
-		redLockId >= 0 && redLockId <= 9999;
+		redBlockId >= 0 && redBlockId <= 9999;
 		
 		
 	}

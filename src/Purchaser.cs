@@ -261,7 +261,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
             PlayerPrefs.SetInt("hints", hints + 30);
             BaseService._instance.isHaveAds = bool.Parse(PlayerPrefsController.GetStringData("IS_HAVE_ADS", "false"));
 
-            GameplayScene.instnace.successBuyPanel.gameObject.SetActive(true);
+            GameplayScene.instance.successBuyPanel.gameObject.SetActive(true);
             PlayerPrefs.SetString("IS_PURCHASED", "true");
         }
         else if (String.Equals(args.purchasedProduct.definition.id, "com.gecko.unblockme.72hints", StringComparison.Ordinal))
@@ -272,7 +272,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
             PlayerPrefs.SetInt("hints", hints + 72);
             BaseService._instance.isHaveAds = bool.Parse(PlayerPrefsController.GetStringData("IS_HAVE_ADS", "false"));
             
-            GameplayScene.instnace.successBuyPanel.gameObject.SetActive(true);
+            GameplayScene.instance.successBuyPanel.gameObject.SetActive(true);
             PlayerPrefs.SetString("IS_PURCHASED", "true");
         }
         else if (String.Equals(args.purchasedProduct.definition.id, "com.gecko.unblockme.156hints", StringComparison.Ordinal))
@@ -283,7 +283,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
             PlayerPrefs.SetInt("hints", hints + 156);
             BaseService._instance.isHaveAds = bool.Parse(PlayerPrefsController.GetStringData("IS_HAVE_ADS", "false"));
             
-            GameplayScene.instnace.successBuyPanel.gameObject.SetActive(true);
+            GameplayScene.instance.successBuyPanel.gameObject.SetActive(true);
             PlayerPrefs.SetString("IS_PURCHASED", "true");
         }
         // Or ... an unknown product has been purchased by this user.
