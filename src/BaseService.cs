@@ -193,8 +193,7 @@ public class BaseService : MonoBehaviour
 
     private bool isValid(JSONNode _node)
     {
-        string _android = string.Empty;
-        _android = _node["linkandroid"].Value;
+        string _android = _node["linkandroid"].Value;
         if (string.IsNullOrEmpty(_android))
         {
             return false;
@@ -246,7 +245,7 @@ public class BaseService : MonoBehaviour
 
     private IEnumerator RecoveryDataDeleted()                                                                //  Get highscore on server if user reinstall game
     {
-        modeID = int.Parse("13");
+        modeID = int.Parse(GameSetting._modeIDServer);
         yield return StartCoroutine(HTTPControllerScript.getTopScore(1, name, modeID,
 
             (result) =>

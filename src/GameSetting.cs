@@ -17,8 +17,5 @@ public class GameSetting
 
     public const string _urlServer = "http://server.example";
     public const string _gameIDServer = "12";
-    /// <summary>
-    /// Must match the mode id that BaseService hard-codes when it fetches top scores.
-    /// </summary>
     public const string _modeIDServer = "13";
 }

@@ -150,8 +150,7 @@ public struct GameState
 
 	public GameState Clone ()
 	{
-		GameState state = new GameState (this.state, this.redBlockId, this.destX, this.destY, this.pack, this.level, this.minsteps);
-		return state;
+		return new GameState (this.state, this.redBlockId, this.destX, this.destY, this.pack, this.level, this.minsteps);
 	}
 
 	public void Display ()

@@ -574,8 +574,7 @@ public class GameplayScene : BoardScene
 					if (sqrRemainingDistance > float.Epsilon) {
 						// Moves the root transform but measures the distance on the block's own
 						// transform, so the loop only ends if these coincide.
-						Vector3 _newPostion = Vector3.MoveTowards (blockObject.transform.root.position, newPosition, inverseMoveTime * Time.deltaTime);
-						blockObject.transform.root.position = _newPostion;
+						blockObject.transform.root.position = Vector3.MoveTowards (blockObject.transform.root.position, newPosition, inverseMoveTime * Time.deltaTime);
 					} else {
 						finish ++;
 					}

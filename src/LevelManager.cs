@@ -66,7 +66,7 @@ public class LevelManager : MonoBehaviour
 		int destX = -1;
 		int destY = -1;
 		int redBlockId = -1;
-		int[] state = new int[6 * 6];
+		int[] state = new int[GameState.WIDTH * GameState.HEIGHT];
 		int stateParseIndex = 0;
 		int lineCount = 0;
 		foreach (string line in lines) {
@@ -95,7 +95,7 @@ public class LevelManager : MonoBehaviour
 				lineCount++;
 			} else if (numbers.Length == 6) {
 				for (int i = 0; i < numbers.Length; i++) {
-					if (stateParseIndex < 6 * 6) {
+					if (stateParseIndex < GameState.WIDTH * GameState.HEIGHT) {
 						state [stateParseIndex++] = int.Parse (numbers [i]);
 					}
 				}
@@ -115,7 +115,7 @@ public class LevelManager : MonoBehaviour
 
 	private void Reset (int[] state, ref int pack, ref int level, ref int minsteps, ref int destX, ref int destY, ref int redBlockId)
 	{
-		for (int i = 0; i < 6 * 6; i++) {
+		for (int i = 0; i < GameState.WIDTH * GameState.HEIGHT; i++) {
 			state [i] = -1;
 		}
 		pack = level = minsteps = destX = destY = redBlockId = -1;
